@@ -1,0 +1,28 @@
+using System;
+using LanleVia.Click2CAD.Properties;
+using LanleVia.Click2CAD.Utilities;
+
+namespace LanleVia.Click2CAD.Model.ConnectionTest
+{
+    /// <summary>
+    /// Outcome of one connection test; a null Exception means success.
+    /// </summary>
+    public class ConnectionTestResult
+    {
+        public ConnectionTestResult(string uriString, ConnectionTestType testType, Exception exception = null)
+        {
+            // The string is converted here, so the result holds a Uri rather than the raw text.
+            Uri = uriString.ToUri();
+            TestType = testType;
+            Exception = exception;
+        }
+
+        [CanBeNull]
+        public Exception Exception { get; }
+        public ConnectionTestType TestType { get; }
+        public Uri Uri { get; }
+
+        public static ConnectionTestResult Error(string uri, ConnectionTestType testType, Exception e) => new ConnectionTestResult(uri, testType, e);
+        public static ConnectionTestResult Success(string uri, ConnectionTestType testType) => new ConnectionTestResult(uri, testType);
+    }
+}

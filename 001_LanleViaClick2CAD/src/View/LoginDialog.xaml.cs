@@ -1,0 +1,23 @@
+using System.Windows;
+
+namespace LanleVia.Click2CAD.View
+{
+    /// <summary>
+    ///     Interaction logic for LoginDialog
+    /// </summary>
+    public partial class LoginDialog
+    {
+        public LoginDialog()
+        {
+            InitializeComponent();
+            // Focus is requested on the user name field when the dialog is built.
+            UserNameTextBox.Focus();
+        }
+
+        private void OkButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            // Cancel needs no handler; IsCancel closes the dialog with a false result.
+            DialogResult = true;
+        }
+    }
+}
