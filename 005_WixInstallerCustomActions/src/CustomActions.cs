@@ -99,6 +99,7 @@ namespace WixInstaller.CustomActions
 
         public static void DeleteLegacyStartupShortcut(Session session)
         {
+            DeleteLegacyShortcut(session, Environment.SpecialFolder.Startup);
         }
 
         public static void DeleteLegacyShortcut(Session session, Environment.SpecialFolder folder)
