@@ -18,10 +18,8 @@ namespace LanleVia.Click2CAD.Launcher
   /// <summary>
   ///   Interaction logic for App.xaml
   /// </summary>
-  public class App : Application
+  public partial class App : Application
   {
-    private bool _contentLoaded;
-
     static App()
     {
       DispatcherHelper.Initialize();
@@ -67,37 +65,5 @@ namespace LanleVia.Click2CAD.Launcher
         LocalizationManager.Current.DefaultLanguage;
       LocalizationManager.Current.CurrentLanguage = language;
     }
-
-    #region Generated
-
-    /// <summary>
-    ///   InitializeComponent
-    /// </summary>
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-    public void InitializeComponent()
-    {
-      if (_contentLoaded)
-        return;
-      _contentLoaded = true;
-      StartupUri = new Uri("MainWindow.xaml", UriKind.Relative);
-      Uri resourceLocater = new Uri("/IxsaTix;component/app.xaml", UriKind.Relative);
-
-      Application.LoadComponent(this, resourceLocater);
-    }
-
-    /// <summary>
-    ///   Application Entry Point.
-    /// </summary>
-    [STAThread]
-    [DebuggerNonUserCode]
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-    public static void Main()
-    {
-      var app = new App();
-      app.InitializeComponent();
-      app.Run();
-    }
-
-    #endregion
   }
 }
