@@ -94,7 +94,7 @@ namespace LanleVia.Click2CAD {
             {
                 // Cleanup runs only once the user has confirmed the close.
                 ViewModelLocator.Cleanup();
-                Messenger.Default.Unregister<NotificationMessage<PipelineStatus>>(this, "Downloader", OnMessageReceived);
+                Messenger.Default.Unregister<GenericMessage<PipelineStatus>>(this, "Downloader", OnMessageReceived);
             }
         }
 

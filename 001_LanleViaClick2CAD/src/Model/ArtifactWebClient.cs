@@ -36,7 +36,7 @@ namespace LanleVia.Click2CAD.Model
             {
                 try
                 {
-                    await DownloadFileTaskAsync(sourceUrl, artifactFileName, cancellationToken);
+                    await this.DownloadFileTaskAsync(sourceUrl, artifactFileName, cancellationToken);
 
                     return;
                 }

@@ -2,6 +2,7 @@ using LanleVia.Click2CAD.Localization;
 using LanleVia.Click2CAD.Localization.Xml;
 using LanleVia.Click2CAD.Model;
 using LanleVia.Click2CAD.Model.Authentication;
+using LanleVia.Click2CAD.Model.ClipboardServices;
 using LanleVia.Click2CAD.Model.ConnectionTest;
 using LanleVia.Click2CAD.Model.DirectInsertServices;
 using LanleVia.Click2CAD.Model.SettingsServices;
@@ -38,7 +39,7 @@ namespace LanleVia.Click2CAD.ViewModel
             SimpleIoc.Default.Register<IOptionsDialogService, OptionsDialogService>();
             SimpleIoc.Default.Register<IUpdateDialogService, UpdateDialogService>();
             SimpleIoc.Default.Register<IAboutDialogService, AboutDialogService>();
-            SimpleIoc.Default.Register<IUpdateService, UpdateService>();
+            SimpleIoc.Default.Register<IUpdateService, Model.UpdateService>();
             SimpleIoc.Default.Register<IChangelogService, ChangelogService>();
             SimpleIoc.Default.Register<IApplicationService, ApplicationService>();
             SimpleIoc.Default.Register<IShortcutService, ShortcutService>();

@@ -1,6 +1,7 @@
 using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.Localization;
 using LanleVia.Click2CAD.Utilities;
+using LanleVia.SharedTypes;
 using NLog;
 using System;
 using System.IO;

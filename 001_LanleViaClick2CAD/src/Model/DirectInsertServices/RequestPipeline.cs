@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using LanleVia.Click2CAD.DataTypes;
-using LanleVia.Click2CAD.DataTypes.Exceptions;
+using LanleVia.Click2CAD.Utilities;
 using NLog;
 using System.Threading;
 using System.Threading.Tasks;
@@ -84,11 +84,15 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
                         await middleware.Invoke(request, progress, cts.Token);
                     }
                     
-                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Done());
+                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Ready());
                 }
-                catch
+                catch (Exception e) when (e.IsCanceledException())
                 {
-                    // ignored
+                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Ready());
+                }
+                catch (Exception e)
+                {
+                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Error(e));
                 }
                 finally
                 {

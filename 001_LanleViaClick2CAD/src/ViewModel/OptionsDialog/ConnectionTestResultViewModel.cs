@@ -116,9 +116,7 @@ namespace LanleVia.Click2CAD.ViewModel.OptionsDialog
                     }
 
                 case ProxyConfigurationException proxyConfigurationException:
-                    // A configuration exception without its own code falls back to the unknown
-                    // proxy error.
-                    return proxyConfigurationException.ErrorCode ?? TestErrorCode.UnknownProxyError;
+                    return proxyConfigurationException.ErrorCode;
 
                 default:
                     return TestErrorCode.UnknownProxyError;

@@ -1,0 +1,11 @@
+namespace LanleVia.Click2CAD.DataTypes.Enums
+{
+    public enum PipelineStatus
+    {
+        Ready,
+        Preparing,
+        Downloading,
+        Unpacking,
+        Error
+    }
+}

@@ -1,0 +1,8 @@
+namespace LanleVia.Click2CAD.DataTypes.Enums
+{
+    public enum SystemNotification
+    {
+        SaveSettings,
+        CancelSettings
+    }
+}

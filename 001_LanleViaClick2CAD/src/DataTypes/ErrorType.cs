@@ -1,0 +1,8 @@
+namespace LanleVia.Click2CAD.DataTypes
+{
+    public enum ErrorType
+    {
+        ArtifactNotFound,
+        Other
+    }
+}

@@ -1,0 +1,8 @@
+namespace LanleVia.Click2CAD.Model.ConnectionTest
+{
+    public enum ConnectionTestType
+    {
+        ConnectionTest,
+        FileDownloadTest
+    }
+}

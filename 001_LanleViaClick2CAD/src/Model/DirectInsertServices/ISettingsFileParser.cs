@@ -1,0 +1,7 @@
+namespace LanleVia.Click2CAD.Model.DirectInsertServices
+{
+    public interface ISettingsFileParser
+    {
+        bool IsPartsAssembly(string settingsFilePath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace LanleVia.Click2CAD.Model
+{
+    public interface IAboutDialogService
+    {
+        void ShowDialog();
+    }
+}

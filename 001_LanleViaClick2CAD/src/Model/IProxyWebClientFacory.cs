@@ -1,0 +1,11 @@
+using LanleVia.Click2CAD.Settings;
+
+namespace LanleVia.Click2CAD.Model
+{
+    public interface IProxyWebClientFacory
+    {
+        IWebClient New();
+
+        IWebClient New(IProxySettings settingsWrapper);
+    }
+}
