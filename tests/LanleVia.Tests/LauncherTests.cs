@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using LanleVia.Click2CAD.Launcher.Model;
 using LanleVia.Click2CAD.Launcher.ViewModel;
-using LanleVia.Click2CAD.Model;
+using CommonDataService = LanleVia.Click2CAD.Model.CommonDataService;
 using SystemWrapper.IO;
 using Xunit;
 

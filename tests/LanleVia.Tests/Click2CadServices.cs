@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using System.Resources;
+using System.Security;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.IO;
+using System.Text;
+using LanleVia.Click2CAD.DataTypes;
+using LanleVia.Click2CAD.DataTypes.Enums;
+using LanleVia.Click2CAD.Localization;
+using LanleVia.Click2CAD.Localization.Xml;
+using LanleVia.Click2CAD.Model;
+using LanleVia.Click2CAD.Model.Authentication;
+using LanleVia.Click2CAD.Model.ConnectionTest;
+using LanleVia.Click2CAD.Model.DirectInsertServices;
+using LanleVia.Click2CAD.Model.SettingsServices;
+using LanleVia.Click2CAD.Properties;
+using LanleVia.Click2CAD.Settings;
+using LanleVia.Click2CAD.Utilities;
+using LanleVia.Click2CAD.Utilities.Wrappers;
+using GalaSoft.MvvmLight.Ioc;
+using Newtonsoft.Json;
+using SystemWrapper.IO;
+
+namespace LanleVia.Tests
+{
+    /// <summary>
+    /// Click2CAD's services joined as its ViewModelLocator joins them (which cannot load without
+    /// WPF), with stand-ins only for the Windows hosts: the clipboard watcher, the login dialog and
+    /// the CAD program.
+    /// </summary>
+    internal sealed class Click2CadServices
+    {
+        public Click2CadServices()
+        {
+            TestEnvironment.Isolate();
+            UserSettings.Default.Reset();
+            LocalizationManager.SetLocalizationProviders(new XmlLocalizationProviderFactory().GetLocalizationProviders().ToArray());
+            LocalizationManager.Current.CurrentLanguage = CultureInfo.GetCultureInfo("en");
+
+            var c = this.Container;
+            c.Register<IDirectoryWrap, DirectoryWrap>();
+            c.Register<IFileWrap, FileWrap>();
+            c.Register<IShortcutService, ShortcutService>();
+            c.Register<IApplicationService, ApplicationService>();
+            c.Register<IClipboardWatcher>(() => this.Clipboard);
+            c.Register<ITokenMonitor, ClipboardTokenMonitor>();
+            c.Register<IApplicationDataService, ApplicationDataService>();
+            c.Register<IGeneralSettings, GeneralSettingsWrapper>();
+            c.Register<IProxySettings, ProxySettingsWrapper>();
+            c.Register<ILocalizationManager>(() => LocalizationManager.Current);
+            c.Register<IProxyWebClientFacory, ProxyWebClientFacory>();
+            c.Register<IArtifactWebClientFacory, ArtifactWebClientFacory>();
+            c.Register<IZipFileWrap, ZipFileWrap>();
+            c.Register<IAuthDetailsProvider>(() => this.Login);
+            c.Register<ICredentialStorageService, SettingsCredentialStorageService>();
+            c.Register<IAuthenticationSettingsWrapper, AuthenticationSettingsWrapper>();
+            c.Register<ICredentialCache, PersistentCredentialCache>();
+            c.Register<IClearDataSettingsWrapper, ClearDataSettingsWrapper>();
+            c.Register<IConnectionTestService, ConnectionTestService>();
+            c.Register<ISettingsFileParser, SettingsFileParser>();
+            c.Register<IProcessWrap>(() => this.CadProgram);
+            c.Register<IChangelogService, ChangelogService>();
+            c.Register<IUpdateService, LanleVia.Click2CAD.Model.UpdateService>();
+            c.Register<X509Certificate2>(() => X509Certificate2Helper.LoadFromExecutable(typeof(ApplicationService).Assembly.Location));
+            c.Register<RSA>(() => RSAHelper.LoadFromXml(PublicKey));
+            c.Register<IRequestPipeline>(() => new PipelineBuilder().UseConfiguration(ConfigurePipeline).Build<RequestPipeline>(c));
+        }
+
+        public static string PublicKey => new ResourceManager("LanleVia.Click2CAD.Properties.Resources", typeof(ApplicationService).Assembly).GetString("public_key");
+
+        public SimpleIoc Container { get; } = new SimpleIoc();
+
+        public FakeClipboard Clipboard { get; } = new FakeClipboard();
+
+        public FakeLogin Login { get; } = new FakeLogin();
+
+        public RecordingProcess CadProgram { get; } = new RecordingProcess();
+
+        public T Get<T>() => this.Container.GetInstance<T>();
+
+        /// <summary>
+        /// The steps of ViewModelLocator.ConfigurePipeline, in its order.
+        /// </summary>
+        private static IPipelineBuilder ConfigurePipeline(IPipelineBuilder builder)
+        {
+            builder.UseAsyncHttpConfirmation();
+            builder.UseTokenVerification();
+            builder.UseArtifactVersionVerification();
+            builder.UseDownloader();
+            builder.UseFileMapping();
+            builder.UseZipFileDecompression();
+            builder.UseArtifactVerification();
+            builder.UseInsertion();
+            return builder;
+        }
+
+        /// <summary>
+        /// The token's JSON signed with the test's private key, the signature last.
+        /// </summary>
+        public static string Sign(object action)
+        {
+            var json = JsonConvert.SerializeObject(action);
+            using (var rsa = new RSACryptoServiceProvider())
+            {
+                rsa.FromXmlString(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "test_private_key.xml")));
+                var signature = Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+                return json.Substring(0, json.Length - 1) + ",\"Signature\":\"" + signature + "\"}";
+            }
+        }
+
+        internal sealed class FakeClipboard : IClipboardWatcher
+        {
+            public event EventHandler<ClipboardChangedEventArgs> ClipboardChanged;
+
+            public void Copy(ClipboardFormat format, object data) => this.ClipboardChanged?.Invoke(null, new ClipboardChangedEventArgs(format, data));
+        }
+
+        internal sealed class FakeLogin : IAuthDetailsProvider
+        {
+            public AuthDetails Answer { get; set; }
+
+            public ConcurrentQueue<string> Asked { get; } = new ConcurrentQueue<string>();
+
+            public AuthDetails GetAuthenticationDetails(Uri uri, ServerType serverType)
+            {
+                this.Asked.Enqueue(serverType + " " + uri.Host);
+                return this.Answer;
+            }
+
+            public static AuthDetails Details(string user, string password, bool remember) => new AuthDetails(user, password.ToSecureString(), remember);
+        }
+
+        internal sealed class RecordingProcess : IProcessWrap
+        {
+            public ConcurrentQueue<string> Started { get; } = new ConcurrentQueue<string>();
+
+            public Process Start(string fileName, string arguments)
+            {
+                this.Started.Enqueue(fileName + " " + arguments);
+                return null;
+            }
+        }
+    }
+}
