@@ -8,7 +8,11 @@ using System.Threading;
 using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Model;
+using LanleVia.Click2CAD.Model.Authentication;
 using LanleVia.Click2CAD.Model.DirectInsertServices;
+using LanleVia.Click2CAD.Settings;
+using LanleVia.Click2CAD.ViewModel;
+using GalaSoft.MvvmLight.Messaging;
 using Xunit;
 
 namespace LanleVia.Tests
@@ -43,7 +47,13 @@ namespace LanleVia.Tests
             this.server.Serve("cadprogram.bin", "program");
         }
 
-        public void Dispose() => this.server.Dispose();
+        public void Dispose()
+        {
+            this.release.Set();
+            this.server.Dispose();
+        }
+
+        private readonly ManualResetEventSlim release = new ManualResetEventSlim();
 
         private object Action(string version = "1.0.0.0", string executable = "cadprogram.bin") => new
         {
@@ -99,6 +109,105 @@ namespace LanleVia.Tests
             Assert.Contains(PipelineStatus.Preparing, statuses);
             Assert.Contains(PipelineStatus.Downloading, statuses);
             Assert.Contains(PipelineStatus.Unpacking, statuses);
+        }
+    
+        [Fact]
+        public void RefusedTokensEndInErrorWithoutStartingTheCadProgram()
+        {
+            var changed = Click2CadServices.Sign(this.Action()).Replace("\"1031\"", "\"1033\"");
+            Assert.Equal("The token is not genuine.", this.Run(changed).Exception.Message);
+
+            this.finished.Reset();
+            var end = this.Run(Click2CadServices.Sign(this.Action(version: "latest")));
+            Assert.Equal(PipelineStatus.Error, end.Status);
+            Assert.Contains("\"latest\" of artifact", end.Exception.Message);
+
+            this.server.Serve("cadprogram.exe", "not a signed program");
+            this.finished.Reset();
+            end = this.Run(Click2CadServices.Sign(this.Action(executable: "cadprogram.exe")));
+            var cache = ((ApplicationDataService)this.services.Get<IApplicationDataService>()).GetAppCachePath();
+            Assert.Equal($"The file {Path.Combine(cache, "Drivers", "cadprogram", "1.0.0.0", "cadprogram.exe")} is not signed.".Replace('\\', '/'), end.Exception.Message.Replace('\\', '/'));
+
+            Assert.Empty(this.services.CadProgram.Started);
+        }
+
+        [Fact]
+        public void PartsAssemblyLeavesOutTheAttributeFile()
+        {
+            this.server.Serve("settings.xml", "<settings><setting id=\"ASSEMBLY_OF_PARTS\" value=\"true\" /></settings>");
+
+            Assert.Equal(PipelineStatus.Ready, this.Run(Click2CadServices.Sign(this.Action())).Status);
+            Assert.DoesNotContain("/ATT_FILE:", Assert.Single(this.services.CadProgram.Started));
+        }
+
+        [Fact]
+        public void DownloaderFollowsThePipelineAndItsCancelEndsInReady()
+        {
+            var viewModel = new DownloaderViewModel(this.pipeline);
+            var messages = new ConcurrentQueue<PipelineStatus>();
+            Messenger.Default.Register<GenericMessage<PipelineStatus>>(this, "Downloader", m => messages.Enqueue(m.Content));
+            this.server.Routes["part.att"] = context =>
+            {
+                context.Response.SendChunked = true;
+                context.Response.OutputStream.Write(new byte[] { 1 }, 0, 1);
+                context.Response.OutputStream.Flush();
+                this.release.Wait(TimeSpan.FromSeconds(30));
+            };
+
+            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, Click2CadServices.Sign(this.Action()));
+            SpinWait.SpinUntil(() => viewModel.Status == PipelineStatus.Downloading && viewModel.FilePath.EndsWith("part.att"), TimeSpan.FromSeconds(30));
+            Assert.Equal("3 of 4", viewModel.FileOrder);
+            viewModel.CancelCommand.Execute(null);
+
+            Assert.True(this.finished.Wait(TimeSpan.FromSeconds(30)));
+            Thread.Sleep(300);
+            Assert.Equal(PipelineStatus.Ready, this.states.Last(s => s.Status == PipelineStatus.Ready || s.Status == PipelineStatus.Error).Status);
+            Assert.Empty(this.services.CadProgram.Started);
+            Assert.Contains(PipelineStatus.Preparing, messages);
+            Assert.Contains(PipelineStatus.Ready, messages);
+            Messenger.Default.Unregister(this);
+        }
+
+        [Fact]
+        public void NotFoundArtifactIsRetriedThenReportedAsNotFound()
+        {
+            var requests = 0;
+            this.server.Routes["late.dat"] = context =>
+            {
+                if (Interlocked.Increment(ref requests) < 2)
+                    context.Response.StatusCode = 404;
+                else
+                    context.Response.OutputStream.Write(new byte[] { 42 }, 0, 1);
+            };
+            var file = Path.Combine(TestEnvironment.Isolate(), "late.dat");
+            var client = new ArtifactWebClient(this.services.Get<ICredentialCache>(), this.services.Login, this.services.Get<IProxySettings>())
+            {
+                ArtifactDownloadRetryCount = 2,
+                ArtifactDownloadRetryWaitTime = 10
+            };
+
+            client.DownloadArtifactAsync(this.server.Url("late.dat"), file, CancellationToken.None).Wait();
+            Assert.Equal(new byte[] { 42 }, File.ReadAllBytes(file));
+
+            var error = Assert.Throws<AggregateException>(() => client.DownloadArtifactAsync(this.server.Url("missing.dat"), file + "2", CancellationToken.None).Wait());
+            Assert.Equal(ErrorType.ArtifactNotFound, Assert.IsType<ArtifactDownloadFailedException>(error.InnerException).ErrorType);
+            Assert.Equal(2, this.server.Requests.Count(r => r == "GET missing.dat"));
+        }
+
+        [Fact]
+        public void OnlyClipboardTextThatIsATokenIsReceived()
+        {
+            var monitor = new ClipboardTokenMonitor(this.services.Clipboard);
+            var received = new ConcurrentQueue<string>();
+            monitor.TokenReceived += (sender, e) => received.Enqueue(e.Content);
+            var token = Click2CadServices.Sign(this.Action());
+
+            this.services.Clipboard.Copy(ClipboardFormat.Text, "just some text");
+            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, "{\"UniqueId\":\"x\"}");
+            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, new object());
+            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, token);
+
+            Assert.Equal(token, Assert.Single(received));
         }
     }
 }
