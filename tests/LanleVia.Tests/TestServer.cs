@@ -16,13 +16,14 @@ namespace LanleVia.Tests
     {
         private readonly HttpListener listener = new HttpListener();
 
-        public TestServer()
+        /// <param name="anyHost">Also answer requests for other hosts, as a proxy gets them.</param>
+        public TestServer(bool anyHost = false)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             this.Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            this.listener.Prefixes.Add($"http://127.0.0.1:{this.Port}/");
+            this.listener.Prefixes.Add($"http://{(anyHost ? "+" : "127.0.0.1")}:{this.Port}/");
             this.listener.Start();
             this.listener.BeginGetContext(this.OnContext, null);
         }
