@@ -155,8 +155,7 @@ namespace LanleVia.Tests
             };
 
             this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, Click2CadServices.Sign(this.Action()));
-            SpinWait.SpinUntil(() => viewModel.Status == PipelineStatus.Downloading && viewModel.FilePath.EndsWith("part.att"), TimeSpan.FromSeconds(30));
-            Assert.Equal("3 of 4", viewModel.FileOrder);
+            Assert.True(SpinWait.SpinUntil(() => viewModel.FileOrder == "3 of 4" && viewModel.FilePath?.EndsWith("part.att") == true, TimeSpan.FromSeconds(30)));
             viewModel.CancelCommand.Execute(null);
 
             Assert.True(this.finished.Wait(TimeSpan.FromSeconds(30)));
