@@ -1,4 +1,5 @@
 using System.Windows;
+using LanleVia.Click2CAD.ViewModel;
 
 namespace LanleVia.Click2CAD.View
 {
@@ -17,6 +18,7 @@ namespace LanleVia.Click2CAD.View
         private void OkButton_OnClick(object sender, RoutedEventArgs e)
         {
             // Cancel needs no handler; IsCancel closes the dialog with a false result.
+            ((LoginDialogViewModel)DataContext).Password = PasswordBox.SecurePassword;
             DialogResult = true;
         }
     }

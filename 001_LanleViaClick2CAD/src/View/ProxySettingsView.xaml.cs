@@ -1,6 +1,8 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
+using LanleVia.Click2CAD.ViewModel;
 
 namespace LanleVia.Click2CAD.View
 {
@@ -21,6 +23,16 @@ namespace LanleVia.Click2CAD.View
         {
             Regex regex = new Regex("[^0-9]+");
             e.Handled = regex.IsMatch(e.Text);
+        }
+
+        private void HttpPasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ProxySettingsPageViewModel)DataContext).Http.ProxyPassword = HttpPasswordBox.SecurePassword;
+        }
+
+        private void HttpsPasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((ProxySettingsPageViewModel)DataContext).Https.ProxyPassword = HttpsPasswordBox.SecurePassword;
         }
     }
 }
