@@ -168,6 +168,21 @@ namespace LanleVia.Tests
         }
 
         [Fact]
+        public void CancelDuringTheConfirmationEndsInReady()
+        {
+            this.server.Routes["callback"] = context => this.release.Wait(TimeSpan.FromSeconds(30));
+
+            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, Click2CadServices.Sign(this.Action()));
+            Assert.True(SpinWait.SpinUntil(() => this.server.Requests.Contains("POST callback"), TimeSpan.FromSeconds(30)));
+            this.pipeline.Cancel();
+            this.release.Set();
+
+            Assert.True(this.finished.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(PipelineStatus.Ready, this.states.Last(s => s.Status == PipelineStatus.Ready || s.Status == PipelineStatus.Error).Status);
+            Assert.Empty(this.services.CadProgram.Started);
+        }
+
+        [Fact]
         public void NotFoundArtifactIsRetriedThenReportedAsNotFound()
         {
             var requests = 0;

@@ -79,9 +79,11 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
                 try
                 {
                     cts = new CancellationTokenSource();
+                    var cancellationToken = cts.Token;
                     foreach (var middleware in middlewares)
                     {
-                        await middleware.Invoke(request, progress, cts.Token);
+                        cancellationToken.ThrowIfCancellationRequested();
+                        await middleware.Invoke(request, progress, cancellationToken);
                     }
                     
                     PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Ready());
