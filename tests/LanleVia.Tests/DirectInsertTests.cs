@@ -27,6 +27,7 @@ namespace LanleVia.Tests
         private readonly TestServer server = new TestServer();
         private readonly ConcurrentQueue<PipelineStateChangedEventArgs> states = new ConcurrentQueue<PipelineStateChangedEventArgs>();
         private readonly ManualResetEventSlim finished = new ManualResetEventSlim();
+        private readonly ManualResetEventSlim release = new ManualResetEventSlim();
         private readonly IRequestPipeline pipeline;
         private readonly string uniqueId = Guid.NewGuid().ToString("N");
 
@@ -52,8 +53,6 @@ namespace LanleVia.Tests
             this.release.Set();
             this.server.Dispose();
         }
-
-        private readonly ManualResetEventSlim release = new ManualResetEventSlim();
 
         private object Action(string version = "1.0.0.0", string executable = "cadprogram.bin") => new
         {

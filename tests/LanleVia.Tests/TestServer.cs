@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -76,15 +75,6 @@ namespace LanleVia.Tests
             catch (Exception)
             {
                 context.Response.Abort();
-            }
-        }
-
-        public static byte[] Read(Stream stream)
-        {
-            using (var memory = new MemoryStream())
-            {
-                stream.CopyTo(memory);
-                return memory.ToArray();
             }
         }
     }

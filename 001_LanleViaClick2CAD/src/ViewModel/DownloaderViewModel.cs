@@ -14,7 +14,7 @@ namespace LanleVia.Click2CAD.ViewModel
     /// </summary>
     public class DownloaderViewModel : ViewModelBase
     {
-        public const string MessageToken = "Downloader";
+        private const string MessageToken = "Downloader";
 
         private PipelineStatus status;
         private int progress;
