@@ -1,5 +1,8 @@
 using System;
-using System.Reflection;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
+using Microsoft.CSharp;
 using LanleVia.Click2CAD.Launcher.Model;
 using LanleVia.Click2CAD.Launcher.ViewModel;
 using CommonDataService = LanleVia.Click2CAD.Model.CommonDataService;
@@ -40,16 +43,36 @@ namespace LanleVia.Tests
         }
 
         [Fact]
-        public void LoaderServesAnEmbeddedAssemblyItsTableNames()
+        public void LauncherAloneInAFolderServesCommonFromItself()
         {
-            var loader = typeof(MainViewModel).Assembly.GetType("Costura.AssemblyLoader", true);
-            var resolve = loader.GetMethod("ResolveAssembly", BindingFlags.Public | BindingFlags.Static);
+            // A process of its own, with a copy of IxsaTix.exe alone: the probe runs the launcher's module initializer, as
+            // the runtime does before Main, then a method of the launcher that names Common.
+            var folder = Path.Combine(Path.GetTempPath(), "launcher-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(typeof(MainViewModel).Assembly.Location, Path.Combine(folder, "IxsaTix.exe"));
+            var parameters = new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(folder, "Probe.exe") };
+            var results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, @"
+                using System.Reflection;
 
-            var assembly = (Assembly)resolve.Invoke(null, new object[] { null, new ResolveEventArgs("System.Windows.Interactivity, Version=4.5.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") });
+                class Probe
+                {
+                    static void Main()
+                    {
+                        var launcher = Assembly.LoadFrom(""IxsaTix.exe"");
+                        System.Runtime.CompilerServices.RuntimeHelpers.RunModuleConstructor(launcher.ManifestModule.ModuleHandle);
+                        var entryPoint = launcher.GetType(""LanleVia.Click2CAD.Launcher.EntryPoint"", true);
+                        System.Console.Write(entryPoint.GetMethod(""StartedInQuiteInstallationMode"", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+                    }
+                }");
+            Assert.False(results.Errors.HasErrors);
 
-            Assert.Equal("System.Windows.Interactivity", assembly.GetName().Name);
-            Assert.Equal(string.Empty, assembly.Location);
-            Assert.Null(resolve.Invoke(null, new object[] { null, new ResolveEventArgs("Not.Embedded, Version=1.0.0.0") }));
+            using (var probe = Process.Start(new ProcessStartInfo("mono", "Probe.exe") { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+            {
+                var output = probe.StandardOutput.ReadToEnd() + probe.StandardError.ReadToEnd();
+                probe.WaitForExit();
+                Directory.Delete(folder, true);
+                Assert.Equal("False", output);
+            }
         }
 
         private class StartRecorder : IApplicationService, IInstallationService

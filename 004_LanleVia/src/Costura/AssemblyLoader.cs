@@ -160,6 +160,7 @@ namespace Costura
 
         static int isAttached;
 
+        [System.Runtime.CompilerServices.ModuleInitializer]
         public static void Attach()
         {
             // Interlocked.Exchange makes attaching idempotent, so the handler is added at most

@@ -11,8 +11,6 @@ namespace LanleVia.Click2CAD.Launcher
     [STAThread, DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
     public static void Main()
     {
-      Costura.AssemblyLoader.Attach();
-
       // A second copy normally hands focus to the running one and exits; a quiet install instead
       // ends the running copy so the installer can proceed.
       if (!SingleInstance.CanStart)
