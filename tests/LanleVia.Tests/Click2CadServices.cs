@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -9,6 +10,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.IO;
 using System.Text;
+using System.Threading;
 using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Localization;
@@ -67,13 +69,26 @@ namespace LanleVia.Tests
             c.Register<IChangelogService, ChangelogService>();
             c.Register<IUpdateService, LanleVia.Click2CAD.Model.UpdateService>();
             c.Register<X509Certificate2>(() => X509Certificate2Helper.LoadFromExecutable(typeof(ApplicationService).Assembly.Location));
-            c.Register<RSA>(() => RSAHelper.LoadFromXml(PublicKey));
-            c.Register<IRequestPipeline>(() => new PipelineBuilder().UseConfiguration(ConfigurePipeline).Build<RequestPipeline>(c));
+            c.Register<RSA>(() => RSAHelper.LoadFromXml(TestKey.ToXmlString(false)));
+            c.Register<IRequestPipeline>(() => CreateWith(this.Dispatcher, () => new PipelineBuilder().UseConfiguration(ConfigurePipeline).Build<RequestPipeline>(c)));
         }
+
+        /// <summary>
+        /// The tests' own key pair, made for this run; its public half stands where ViewModelLocator
+        /// hands the product's key.
+        /// </summary>
+        private static readonly RSACryptoServiceProvider TestKey = new RSACryptoServiceProvider(2048);
 
         public static string PublicKey => new ResourceManager("LanleVia.Click2CAD.Properties.Resources", typeof(ApplicationService).Assembly).GetString("public_key");
 
+        public static ApplicationSettingsBase Settings => (ApplicationSettingsBase)typeof(ApplicationService).Assembly.GetType("LanleVia.Click2CAD.Properties.Settings").GetProperty("Default").GetValue(null);
+
         public SimpleIoc Container { get; } = new SimpleIoc();
+
+        /// <summary>
+        /// Stands in for the dispatcher that the program makes its pipeline on.
+        /// </summary>
+        public QueuedContext Dispatcher { get; } = new QueuedContext();
 
         public FakeClipboard Clipboard { get; } = new FakeClipboard();
 
@@ -100,16 +115,69 @@ namespace LanleVia.Tests
         }
 
         /// <summary>
-        /// The token's JSON signed with the test's private key, the signature last.
+        /// The token's JSON signed with the tests' private key, the signature last.
         /// </summary>
         public static string Sign(object action)
         {
             var json = JsonConvert.SerializeObject(action);
-            using (var rsa = new RSACryptoServiceProvider())
+            var signature = Convert.ToBase64String(TestKey.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
+            return json.Substring(0, json.Length - 1) + ",\"Signature\":\"" + signature + "\"}";
+        }
+
+        /// <summary>
+        /// Progress&lt;T&gt; posts to the context it is made in.
+        /// </summary>
+        private static T CreateWith<T>(SynchronizationContext context, Func<T> create)
+        {
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
             {
-                rsa.FromXmlString(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "test_private_key.xml")));
-                var signature = Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
-                return json.Substring(0, json.Length - 1) + ",\"Signature\":\"" + signature + "\"}";
+                return create();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        /// <summary>
+        /// Runs what is posted to it one after another, in order, on a thread of its own, as the
+        /// program's dispatcher does.
+        /// </summary>
+        internal sealed class QueuedContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+            private readonly Thread thread;
+
+            public QueuedContext()
+            {
+                this.thread = new Thread(() =>
+                {
+                    foreach (var action in this.queue.GetConsumingEnumerable())
+                        action();
+                }) { IsBackground = true };
+                this.thread.Start();
+            }
+
+            public bool IsCurrent => Thread.CurrentThread == this.thread;
+
+            public override void Post(SendOrPostCallback d, object state) => this.queue.Add(() => d(state));
+
+            /// <summary>
+            /// Runs d after all that was posted before it, and waits for it.
+            /// </summary>
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                using (var done = new ManualResetEventSlim())
+                {
+                    this.queue.Add(() =>
+                    {
+                        d(state);
+                        done.Set();
+                    });
+                    done.Wait();
+                }
             }
         }
 

@@ -11,6 +11,7 @@ using LanleVia.Click2CAD.Model;
 using LanleVia.Click2CAD.Model.Authentication;
 using LanleVia.Click2CAD.Model.DirectInsertServices;
 using LanleVia.Click2CAD.Settings;
+using LanleVia.Click2CAD.Utilities;
 using LanleVia.Click2CAD.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
 using Xunit;
@@ -30,6 +31,7 @@ namespace LanleVia.Tests
         private readonly ManualResetEventSlim release = new ManualResetEventSlim();
         private readonly IRequestPipeline pipeline;
         private readonly string uniqueId = Guid.NewGuid().ToString("N");
+        private int statesOffTheDispatcher;
 
         public DirectInsertTests()
         {
@@ -37,6 +39,8 @@ namespace LanleVia.Tests
             this.pipeline.PipelineStateChanged += (sender, e) =>
             {
                 this.states.Enqueue(e);
+                if (!this.services.Dispatcher.IsCurrent)
+                    Interlocked.Increment(ref this.statesOffTheDispatcher);
                 if (e.Status == PipelineStatus.Ready || e.Status == PipelineStatus.Error)
                     this.finished.Set();
             };
@@ -73,9 +77,19 @@ namespace LanleVia.Tests
         private PipelineStateChangedEventArgs Run(string token)
         {
             this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, token);
+            this.AwaitTheEnd();
+            return this.states.Last();
+        }
+
+        /// <summary>
+        /// Waits for the end state and for what the dispatcher holds; every state must have come
+        /// through the dispatcher.
+        /// </summary>
+        private void AwaitTheEnd()
+        {
             Assert.True(this.finished.Wait(TimeSpan.FromSeconds(60)));
-            Thread.Sleep(300);
-            return this.states.Last(s => s.Status == PipelineStatus.Ready || s.Status == PipelineStatus.Error);
+            this.services.Dispatcher.Send(state => { }, null);
+            Assert.Equal(0, this.statesOffTheDispatcher);
         }
 
         private static byte[] Zip(string name, string content)
@@ -115,6 +129,8 @@ namespace LanleVia.Tests
         {
             var changed = Click2CadServices.Sign(this.Action()).Replace("\"1031\"", "\"1033\"");
             Assert.Equal("The token is not genuine.", this.Run(changed).Exception.Message);
+            var productKey = new TokenVerificationMiddleware(RSAHelper.LoadFromXml(Click2CadServices.PublicKey));
+            Assert.Equal("The token is not genuine.", Assert.ThrowsAsync<Exception>(() => productKey.Invoke(new RequestContext(Click2CadServices.Sign(this.Action())), null, CancellationToken.None)).Result.Message);
 
             this.finished.Reset();
             var end = this.Run(Click2CadServices.Sign(this.Action(version: "latest")));
@@ -157,9 +173,8 @@ namespace LanleVia.Tests
             Assert.True(SpinWait.SpinUntil(() => viewModel.FileOrder == "3 of 4" && viewModel.FilePath?.EndsWith("part.att") == true, TimeSpan.FromSeconds(30)));
             viewModel.CancelCommand.Execute(null);
 
-            Assert.True(this.finished.Wait(TimeSpan.FromSeconds(30)));
-            Thread.Sleep(300);
-            Assert.Equal(PipelineStatus.Ready, this.states.Last(s => s.Status == PipelineStatus.Ready || s.Status == PipelineStatus.Error).Status);
+            this.AwaitTheEnd();
+            Assert.Equal(PipelineStatus.Ready, this.states.Last().Status);
             Assert.Empty(this.services.CadProgram.Started);
             Assert.Contains(PipelineStatus.Preparing, messages);
             Assert.Contains(PipelineStatus.Ready, messages);
@@ -176,13 +191,13 @@ namespace LanleVia.Tests
             this.pipeline.Cancel();
             this.release.Set();
 
-            Assert.True(this.finished.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Equal(PipelineStatus.Ready, this.states.Last(s => s.Status == PipelineStatus.Ready || s.Status == PipelineStatus.Error).Status);
+            this.AwaitTheEnd();
+            Assert.Equal(PipelineStatus.Ready, this.states.Last().Status);
             Assert.Empty(this.services.CadProgram.Started);
         }
 
         [Fact]
-        public void NotFoundArtifactIsRetriedThenReportedAsNotFound()
+        public void NotFoundArtifactIsRetriedThenReportedWithTheServersAnswer()
         {
             var requests = 0;
             this.server.Routes["late.dat"] = context =>
@@ -202,23 +217,37 @@ namespace LanleVia.Tests
             client.DownloadArtifactAsync(this.server.Url("late.dat"), file, CancellationToken.None).Wait();
             Assert.Equal(new byte[] { 42 }, File.ReadAllBytes(file));
 
-            var error = Assert.Throws<AggregateException>(() => client.DownloadArtifactAsync(this.server.Url("missing.dat"), file + "2", CancellationToken.None).Wait());
-            Assert.Equal(ErrorType.ArtifactNotFound, Assert.IsType<ArtifactDownloadFailedException>(error.InnerException).ErrorType);
-            Assert.Equal(2, this.server.Requests.Count(r => r == "GET missing.dat"));
+            var viewModel = new DownloaderViewModel(this.pipeline);
+            Click2CadServices.Settings["ArtifactDownload_RetryCount"] = 2;
+            Click2CadServices.Settings["ArtifactDownload_RetryWaitTime"] = 10;
+            this.server.Routes.TryRemove("part.att", out _);
+            try
+            {
+                var end = this.Run(Click2CadServices.Sign(this.Action()));
+                Assert.Equal(ErrorType.ArtifactNotFound, Assert.IsType<ArtifactDownloadFailedException>(end.Exception).ErrorType);
+            }
+            finally
+            {
+                Click2CadServices.Settings.Reload();
+            }
+
+            Assert.Equal(2, this.server.Requests.Count(r => r == "GET part.att"));
+            Assert.Equal("The remote server returned an error: (404) Not Found.", viewModel.ErrorMessage);
         }
 
         [Fact]
         public void OnlyClipboardTextThatIsATokenIsReceived()
         {
-            var monitor = new ClipboardTokenMonitor(this.services.Clipboard);
+            var clipboard = new Click2CadServices.FakeClipboard();
+            var monitor = new ClipboardTokenMonitor(clipboard);
             var received = new ConcurrentQueue<string>();
             monitor.TokenReceived += (sender, e) => received.Enqueue(e.Content);
             var token = Click2CadServices.Sign(this.Action());
 
-            this.services.Clipboard.Copy(ClipboardFormat.Text, "just some text");
-            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, "{\"UniqueId\":\"x\"}");
-            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, new object());
-            this.services.Clipboard.Copy(ClipboardFormat.UnicodeText, token);
+            clipboard.Copy(ClipboardFormat.Text, "just some text");
+            clipboard.Copy(ClipboardFormat.UnicodeText, "{\"UniqueId\":\"x\"}");
+            clipboard.Copy(ClipboardFormat.UnicodeText, new object());
+            clipboard.Copy(ClipboardFormat.UnicodeText, token);
 
             Assert.Equal(token, Assert.Single(received));
         }

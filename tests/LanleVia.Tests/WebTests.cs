@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -12,6 +11,7 @@ using LanleVia.Click2CAD.Model.Authentication;
 using LanleVia.Click2CAD.Model.SettingsServices;
 using LanleVia.Click2CAD.Properties;
 using LanleVia.Click2CAD.Settings;
+using LanleVia.Click2CAD.Utilities;
 using LanleVia.Click2CAD.ViewModel;
 using Xunit;
 
@@ -28,7 +28,7 @@ namespace LanleVia.Tests
 
         public WebTests()
         {
-            var settings = (ApplicationSettingsBase)typeof(ApplicationService).Assembly.GetType("LanleVia.Click2CAD.Properties.Settings").GetProperty("Default").GetValue(null);
+            var settings = Click2CadServices.Settings;
             settings["ChangelogUrl"] = this.server.Url("changelog/{0}/{1}");
             settings["UpdateUrl"] = this.server.Url("download/{0}/{1}");
         }
@@ -65,6 +65,37 @@ namespace LanleVia.Tests
             {
                 var error = Assert.Throws<AggregateException>(() => client.DownloadStringTaskAsync(this.server.Url("secure.txt")).Result);
                 Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)((WebException)error.InnerException).Response).StatusCode);
+            }
+        }
+
+        [Fact]
+        public void ProxyLoginGivenAfterA407IsTheOneTheRetryUses()
+        {
+            using (var proxy = new TestServer(anyHost: true))
+            {
+                var expected = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("proxyuser:right"));
+                proxy.Routes["file.txt"] = context =>
+                {
+                    if (context.Request.Headers["Proxy-Authorization"] != expected)
+                    {
+                        context.Response.StatusCode = 407;
+                        context.Response.Headers["Proxy-Authenticate"] = "Basic realm=\"proxy\"";
+                        return;
+                    }
+
+                    context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("granted"), 0, 7);
+                };
+                new ProxySettingsWrapper { UseSystemProxy = false, IsUsingProxyServer = true, ProxyAddress = "127.0.0.1", ProxyPort = proxy.Port, ProxyUserName = "proxyuser", ProxyPassword = "wrong".ToSecureString() }.Save();
+                this.services.Login.Answer = Click2CadServices.FakeLogin.Details("proxyuser", "right", false);
+
+                using (var client = this.services.Get<IProxyWebClientFacory>().New())
+                {
+                    var download = client.DownloadStringTaskAsync("http://update.example/file.txt");
+                    Assert.True(download.Wait(TimeSpan.FromSeconds(30)));
+                    Assert.Equal("granted", download.Result);
+                }
+
+                Assert.Equal("Proxy 127.0.0.1", Assert.Single(this.services.Login.Asked));
             }
         }
 

@@ -65,15 +65,15 @@ namespace LanleVia.Click2CAD.Model
         }
 
         /// <summary>
-        /// The proxy for the address's scheme; null means no proxy. A proxy without a user name in
-        /// the settings takes its login from the cache.
+        /// The proxy for the address's scheme; null means no proxy. The proxy takes the login cached
+        /// for its address (the one given after a 407), else the one in the settings.
         /// </summary>
         private IWebProxy GetProxy(Uri address)
         {
             var proxy = address.Scheme == Uri.UriSchemeHttps ? this.proxySettings.GetHttpsProxy() : this.proxySettings.GetHttpProxy();
-            if (proxy != null && string.IsNullOrEmpty((proxy.Credentials as NetworkCredential)?.UserName))
+            if (proxy != null)
             {
-                proxy.Credentials = this.credentialCache;
+                proxy.Credentials = new ProxyCredentials(this.credentialCache, proxy.GetProxy(address), proxy.Credentials as NetworkCredential);
             }
 
             return proxy;
@@ -137,6 +137,29 @@ namespace LanleVia.Click2CAD.Model
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Looks the proxy's login up by the proxy's address, whatever address the request asks
+        /// with; a settings login without a user name counts as none.
+        /// </summary>
+        private sealed class ProxyCredentials : ICredentials
+        {
+            private readonly ICredentials credentialCache;
+            private readonly Uri proxyAddress;
+            private readonly NetworkCredential? settingsCredential;
+
+            public ProxyCredentials(ICredentials credentialCache, Uri proxyAddress, NetworkCredential? settingsCredential)
+            {
+                this.credentialCache = credentialCache;
+                this.proxyAddress = proxyAddress;
+                this.settingsCredential = string.IsNullOrEmpty(settingsCredential?.UserName) ? null : settingsCredential;
+            }
+
+            public NetworkCredential? GetCredential(Uri uri, string authType)
+            {
+                return this.credentialCache.GetCredential(this.proxyAddress, authType) ?? this.settingsCredential;
+            }
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Windows.Input;
 using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Model.DirectInsertServices;
+using LanleVia.Click2CAD.Utilities;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
@@ -78,7 +79,7 @@ namespace LanleVia.Click2CAD.ViewModel
             this.FileOrder = e.FileInfo != null ? $"{e.FileInfo.FileNumber} of {e.FileInfo.FileCount}" : null;
             if (e.Status == PipelineStatus.Error)
             {
-                this.ErrorMessage = e.Exception?.Message;
+                this.ErrorMessage = e.Exception?.InnerMessage();
                 this.ErrorDetails = e.Exception?.ToString();
             }
 

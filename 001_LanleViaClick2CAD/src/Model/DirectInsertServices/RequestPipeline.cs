@@ -86,15 +86,15 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
                         await middleware.Invoke(request, progress, cancellationToken);
                     }
                     
-                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Ready());
+                    progress.Report(PipelineStateChangedEventArgs.Ready());
                 }
                 catch (Exception e) when (e.IsCanceledException())
                 {
-                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Ready());
+                    progress.Report(PipelineStateChangedEventArgs.Ready());
                 }
                 catch (Exception e)
                 {
-                    PipelineStateChanged?.Invoke(this, PipelineStateChangedEventArgs.Error(e));
+                    progress.Report(PipelineStateChangedEventArgs.Error(e));
                 }
                 finally
                 {
