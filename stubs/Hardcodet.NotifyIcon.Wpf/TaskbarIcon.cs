@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
+using System.Windows.Media;
 using System.Windows.Threading;
 
 [assembly: XmlnsDefinition("http://www.hardcodet.net/taskbar", "Hardcodet.Wpf.TaskbarNotification")]
@@ -25,6 +26,9 @@ namespace Hardcodet.Wpf.TaskbarNotification
     {
         public static readonly DependencyProperty ToolTipTextProperty =
             DependencyProperty.Register(nameof(ToolTipText), typeof(string), typeof(TaskbarIcon), new PropertyMetadata(string.Empty));
+
+        public static readonly DependencyProperty IconSourceProperty =
+            DependencyProperty.Register(nameof(IconSource), typeof(ImageSource), typeof(TaskbarIcon), new PropertyMetadata(null));
 
         public static readonly DependencyProperty ParentTaskbarIconProperty =
             DependencyProperty.RegisterAttached("ParentTaskbarIcon", typeof(TaskbarIcon), typeof(TaskbarIcon), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
@@ -66,6 +70,15 @@ namespace Hardcodet.Wpf.TaskbarNotification
         {
             get => (string)this.GetValue(ToolTipTextProperty);
             set => this.SetValue(ToolTipTextProperty, value);
+        }
+
+        /// <summary>
+        /// The image the shell's tray shows for the icon.
+        /// </summary>
+        public ImageSource IconSource
+        {
+            get => (ImageSource)this.GetValue(IconSourceProperty);
+            set => this.SetValue(IconSourceProperty, value);
         }
 
         public static void AddBalloonClosingHandler(DependencyObject element, RoutedEventHandler handler)

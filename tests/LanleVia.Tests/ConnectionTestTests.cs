@@ -25,13 +25,13 @@ namespace LanleVia.Tests
 
         public void Dispose() => this.proxy.Dispose();
 
-        private ConnectionTestDialogViewModel RunThroughProxy(int port)
+        private ConnectionTestDialogViewModel RunThroughProxy(int port, string address = "127.0.0.1")
         {
             var settings = new ProxySettingsWrapper
             {
                 UseSystemProxy = false,
                 IsUsingProxyServer = true,
-                ProxyAddress = "127.0.0.1",
+                ProxyAddress = address,
                 ProxyPort = port,
                 UseHttpForHttps = true
             };
@@ -58,47 +58,23 @@ namespace LanleVia.Tests
         }
 
         [Fact]
-        public void UnreachableProxyFailsWithItsLocalisedText()
+        public void ProxyFailuresShowTheirLocalisedTexts()
         {
+            this.proxy.Routes["Content/ConnectionTest/LanleVia_FileExtensions_Test.txt"] = context =>
+            {
+                context.Response.StatusCode = 407;
+                context.Response.Headers["Proxy-Authenticate"] = "Basic realm=\"proxy\"";
+            };
+            Assert.Equal(Unreachable + "The proxy authentication failed.", this.RunThroughProxy(this.proxy.Port).Failed.First(t => !t.IsHttps).Error);
+
+            Assert.All(this.RunThroughProxy(this.proxy.Port, address: "").Failed, t => Assert.Equal(Unreachable + "The host was not found.", t.Error));
+            Assert.All(this.RunThroughProxy(70000).Failed, t => Assert.Equal("The port must be a number from 0 to 65535.", t.Error));
+
             var port = this.proxy.Port;
             this.proxy.Dispose();
-
             var dialog = this.RunThroughProxy(port);
-
             Assert.Empty(dialog.Passed);
-            Assert.All(dialog.Failed, t => Assert.Equal(Unreachable + "Unknown proxy error.", t.Error));
-        }
-
-        [Fact]
-        public void ErrorsAreMappedToTheirCodesAndTexts()
-        {
-            this.proxy.Routes["auth"] = context => context.Response.StatusCode = 407;
-            WebException proxyAuthentication;
-            try
-            {
-                using (var client = new WebClient())
-                    client.DownloadString(this.proxy.Url("auth"));
-                throw new InvalidOperationException();
-            }
-            catch (WebException e)
-            {
-                proxyAuthentication = e;
-            }
-
-            Assert.Equal(Unreachable + "The proxy authentication failed.", Error(proxyAuthentication, out var code));
-            Assert.Equal(TestErrorCode.CredentialsError, code);
-            Assert.Equal(Unreachable + "The host was not found.", Error(new SocketException((int)SocketError.HostNotFound), out code));
-            Assert.Equal(Unreachable + "The port is not accessible.", Error(new SocketException((int)SocketError.ConnectionRefused), out code));
-            Assert.Equal("The port must be a number from 0 to 65535.", Error(new ProxyConfigurationException(TestErrorCode.PortOutOfRange), out code));
-            Assert.Equal(TestErrorCode.PortOutOfRange, code);
-        }
-
-        private string Error(Exception exception, out TestErrorCode code)
-        {
-            var test = new ConnectionTestViewModel(new ErrorResultTest("http://update.example/file.txt", ConnectionTestType.FileDownloadTest, exception), LocalizationManager.Current, new ProxySettingsWrapper());
-            test.StartAsync(CancellationToken.None).Wait();
-            code = test.GetTestErrorCode();
-            return test.Error;
+            Assert.All(dialog.Failed, t => Assert.Equal(Unreachable + "The port is not accessible.", t.Error));
         }
     }
 }

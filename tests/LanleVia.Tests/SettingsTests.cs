@@ -66,6 +66,7 @@ namespace LanleVia.Tests
             Assert.Equal(german, LocalizationManager.Current.CurrentLanguage);
             this.Save();
 
+            UserSettings.Default.Reload();
             var saved = new GeneralSettingsWrapper(this.services.Get<IApplicationService>());
             Assert.True(saved.IsAlwaysOnTopEnabled);
             Assert.False(saved.IsAutomaticUpdateEnabled);
@@ -89,6 +90,7 @@ namespace LanleVia.Tests
             page.Http.ProxyPassword = "secret-password".ToSecureString();
             Assert.Equal(ActionResultType.Success, this.Save());
 
+            UserSettings.Default.Reload();
             var saved = new ProxySettingsWrapper();
             Assert.True(saved.IsUsingProxyServer);
             Assert.False(saved.UseSystemProxy);
@@ -116,6 +118,12 @@ namespace LanleVia.Tests
 
             settings.UseHttpForHttps = false;
             Assert.Null(settings.GetHttpsProxy());
+            settings.IsUsingHttpsProxyServer = true;
+            settings.HttpsProxyAddress = "secure.local";
+            settings.HttpsProxyPort = 8443;
+            var client = new ProxyProbe(this.services.Get<ICredentialCache>(), settings);
+            Assert.Equal(new Uri("http://proxy.local:8080/"), client.ProxyFor(new Uri("http://update.example/")));
+            Assert.Equal(new Uri("http://secure.local:8443/"), client.ProxyFor(new Uri("https://update.example/")));
 
             settings.ProxyAddress = "bad host";
             Assert.Equal(TestErrorCode.HostError, Assert.Throws<ProxyConfigurationException>(() => settings.GetHttpProxy()).ErrorCode);
@@ -127,6 +135,23 @@ namespace LanleVia.Tests
 
             settings.UseSystemProxy = true;
             Assert.NotNull(settings.GetHttpProxy());
+        }
+
+        [Fact]
+        public void ProxyTestThenCancelLeavesTheSavedSettingsInEffect()
+        {
+            var settings = this.services.Get<IProxySettings>();
+            var page = new ProxySettingsPageViewModel(settings, LocalizationManager.Current, this.services.Get<Click2CAD.Model.ConnectionTest.IConnectionTestService>());
+            page.Http.IsUsingProxy = true;
+            page.Http.ProxyAddress = "unsaved.local";
+            page.Http.ProxyPort = 3128;
+
+            page.TestProxyCommand.Execute(null);
+            this.Cancel();
+
+            Assert.False(page.Http.IsUsingProxy);
+            Assert.False(settings.IsUsingProxyServer);
+            Assert.NotEqual("unsaved.local", settings.ProxyAddress);
         }
 
         [Fact]
@@ -150,6 +175,19 @@ namespace LanleVia.Tests
             Assert.Null(cache.GetCredential(server, "Basic"));
             Assert.Null(new PersistentCredentialCache(new SettingsCredentialStorageService(new AuthenticationSettingsWrapper())).GetCredential(server, "Basic"));
             Assert.Equal(ActionResultType.Success, Assert.Single(this.results).Content);
+        }
+
+        /// <summary>
+        /// Asks the web client which proxy it gives a request.
+        /// </summary>
+        private sealed class ProxyProbe : ProxyWebClient
+        {
+            public ProxyProbe(ICredentialCache credentialCache, IProxySettings proxySettings)
+                : base(credentialCache, null, proxySettings)
+            {
+            }
+
+            public Uri ProxyFor(Uri address) => this.GetWebRequest(address).Proxy.GetProxy(address);
         }
     }
 }

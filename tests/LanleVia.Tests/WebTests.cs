@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -150,6 +151,16 @@ namespace LanleVia.Tests
 
             var updater = this.services.Get<IApplicationDataService>().ExtractResourceToTemp("Resources/Updater/Release/LanleVia.Click2CAD.Updater.exe");
             Assert.Equal("LanleVia.Click2CAD.Updater", System.Reflection.AssemblyName.GetAssemblyName(updater).Name);
+        }
+
+        [Fact]
+        public void SettingsFileHoldsTheSettingsAtTheirDefaults()
+        {
+            var config = ConfigurationManager.OpenExeConfiguration(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LanleVia_Click2CAD.exe"));
+            var section = (ClientSettingsSection)config.GetSection("applicationSettings/LanleVia.Click2CAD.Properties.Settings");
+
+            Assert.Equal(5, section.Settings.Count);
+            Assert.All(section.Settings.Cast<SettingElement>(), s => Assert.Equal(Click2CadServices.Settings.Properties[s.Name].DefaultValue, s.Value.ValueXml.InnerText));
         }
 
         private static UpdaterState Check(UpdateDialogViewModel dialog)

@@ -1,3 +1,5 @@
+using GalaSoft.MvvmLight.Ioc;
+using LanleVia.Click2CAD.Properties;
 using LanleVia.Click2CAD.Settings;
 using LanleVia.Click2CAD.Utilities;
 using System.Security;
@@ -13,7 +15,14 @@ namespace LanleVia.Click2CAD.Model
 
         private SecureString _httpsProxyPassword;
 
+        [PreferredConstructor]
         public ProxySettingsWrapper()
+            : this(UserSettings.Default)
+        {
+        }
+
+        public ProxySettingsWrapper(UserSettings userSettings)
+            : base(userSettings)
         {
             ProxyPassword = DecryptPasswordSetting(nameof(ProxyPassword));
             HttpsProxyPassword = DecryptPasswordSetting(nameof(HttpsProxyPassword));

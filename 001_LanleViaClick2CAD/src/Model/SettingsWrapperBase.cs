@@ -9,7 +9,21 @@ namespace LanleVia.Click2CAD.Model
 {
     public abstract class SettingsWrapperBase : ISettings
     {
-        protected static readonly UserSettings UserSettingsService = UserSettings.Default;
+        protected readonly UserSettings UserSettingsService;
+
+        protected SettingsWrapperBase()
+            : this(UserSettings.Default)
+        {
+        }
+
+        /// <summary>
+        /// Reads and writes the given settings; a copy of its own keeps the values from the
+        /// settings in effect.
+        /// </summary>
+        protected SettingsWrapperBase(UserSettings userSettings)
+        {
+            UserSettingsService = userSettings;
+        }
 
         public event PropertyChangedEventHandler? PropertyChanged;
 

@@ -5,6 +5,7 @@ using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Localization;
 using LanleVia.Click2CAD.Model;
 using LanleVia.Click2CAD.Model.ConnectionTest;
+using LanleVia.Click2CAD.Properties;
 using LanleVia.Click2CAD.Settings;
 using LanleVia.Click2CAD.ViewModel.OptionsDialog;
 using GalaSoft.MvvmLight.Command;
@@ -200,12 +201,12 @@ namespace LanleVia.Click2CAD.ViewModel
       }
 
       /// <summary>
-      /// The test runs on a fresh wrapper holding the unsaved values, so the user can test before
-      /// saving without changing stored settings.
+      /// The test runs on a fresh wrapper over a copy of the user settings holding the unsaved
+      /// values, so the user can test before saving without changing the settings in effect.
       /// </summary>
       private void TestProxyCommandExecute()
       {
-         ProxySettingsWrapper settingsWrapper = new ProxySettingsWrapper();
+         ProxySettingsWrapper settingsWrapper = new ProxySettingsWrapper(new UserSettings());
          CopySettingsToWrapper(settingsWrapper);
 
          ConnectionTestDialogViewModel connectionTestDialogViewModel = new ConnectionTestDialogViewModel(connectionTestService, localizationManager, settingsWrapper);

@@ -1,4 +1,7 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.Properties;
 using LanleVia.Click2CAD.Utilities;
 
@@ -22,7 +25,12 @@ namespace LanleVia.Click2CAD.Model.ConnectionTest
         public ConnectionTestType TestType { get; }
         public Uri Uri { get; }
 
-        public static ConnectionTestResult Error(string uri, ConnectionTestType testType, Exception e) => new ConnectionTestResult(uri, testType, e);
+        /// <summary>
+        /// A refused connection or invalid proxy settings come wrapped in the web client's
+        /// WebException; the result holds them as themselves.
+        /// </summary>
+        public static ConnectionTestResult Error(string uri, ConnectionTestType testType, Exception e) =>
+            new ConnectionTestResult(uri, testType, e is WebException && (e.InnerException is SocketException || e.InnerException is ProxyConfigurationException) ? e.InnerException : e);
         public static ConnectionTestResult Success(string uri, ConnectionTestType testType) => new ConnectionTestResult(uri, testType);
     }
 }
