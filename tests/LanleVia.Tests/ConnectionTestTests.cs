@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using LanleVia.Click2CAD.DataTypes;
-using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Localization;
 using LanleVia.Click2CAD.Model;
 using LanleVia.Click2CAD.Model.ConnectionTest;
