@@ -3,8 +3,10 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Model;
@@ -133,6 +135,32 @@ namespace LanleVia.Tests
         }
 
         [Fact]
+        public void UpdateChangelogViewLeavesNoUpdateWhenTheNextCheckFindsAnUpdate()
+        {
+            var xaml = XDocument.Load(SourcePath("../../001_LanleViaClick2CAD/src/View/UpdateChangelogView.xaml"));
+            XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
+            var states = xaml.Descendants().Where(e => e.Name.LocalName == "VisualState").Select(e => (string)e.Attribute(x + "Name")).ToList();
+            var applicationService = this.services.Get<IApplicationService>();
+            var dialog = new UpdateDialogViewModel(this.services.Get<IChangelogService>(), this.services.Get<IUpdateService>(), applicationService);
+            var viewState = string.Empty;
+            dialog.PropertyChanged += (sender, e) =>
+            {
+                // As VisualStateManager.GoToElementState: a state the view does not hold leaves the view as it is.
+                if (e.PropertyName == nameof(dialog.State) && states.Contains(dialog.State.ToString()))
+                {
+                    viewState = dialog.State.ToString();
+                }
+            };
+
+            Assert.Equal(UpdaterState.NoUpdate, Check(dialog));
+            Assert.Equal("NoUpdate", viewState);
+
+            this.server.Serve($"changelog/{applicationService.LegacyProductName}/{applicationService.ProductVersion}", ChangelogText);
+            Assert.Equal(UpdaterState.UpdateAvailable, Check(dialog));
+            Assert.NotEqual("NoUpdate", viewState);
+        }
+
+        [Fact]
         public void UpdateDownloadIsSavedUnderItsServedNameAndTheUpdaterIsEmbedded()
         {
             var applicationService = this.services.Get<IApplicationService>();
@@ -162,6 +190,8 @@ namespace LanleVia.Tests
             Assert.Equal(5, section.Settings.Count);
             Assert.All(section.Settings.Cast<SettingElement>(), s => Assert.Equal(Click2CadServices.Settings.Properties[s.Name].DefaultValue, s.Value.ValueXml.InnerText));
         }
+
+        private static string SourcePath(string relative, [CallerFilePath] string source = "") => Path.Combine(Path.GetDirectoryName(source), relative);
 
         private static UpdaterState Check(UpdateDialogViewModel dialog)
         {
