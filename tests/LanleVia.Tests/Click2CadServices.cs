@@ -25,8 +25,11 @@ using LanleVia.Click2CAD.Settings;
 using LanleVia.Click2CAD.Utilities;
 using LanleVia.Click2CAD.Utilities.Wrappers;
 using GalaSoft.MvvmLight.Ioc;
+using Mono.Security.Authenticode;
+using Mono.Security.X509.Extensions;
 using Newtonsoft.Json;
 using SystemWrapper.IO;
+using MonoX509 = Mono.Security.X509;
 
 namespace LanleVia.Tests
 {
@@ -122,6 +125,45 @@ namespace LanleVia.Tests
             var json = JsonConvert.SerializeObject(action);
             var signature = Convert.ToBase64String(TestKey.SignData(Encoding.UTF8.GetBytes(json), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1));
             return json.Substring(0, json.Length - 1) + ",\"Signature\":\"" + signature + "\"}";
+        }
+
+        /// <summary>
+        /// A program Authenticode-signed with a certificate for publisher, issued by a root that
+        /// this run makes and trusts, as the vendor's signed programs are.
+        /// </summary>
+        public static byte[] SignedProgram(string publisher)
+        {
+            var file = Path.Combine(Directory.CreateDirectory(TestEnvironment.Isolate()).FullName, Guid.NewGuid().ToString("N") + ".exe");
+            File.Copy(typeof(FileWrap).Assembly.Location, file);
+            var key = new RSACryptoServiceProvider(2048);
+            var signer = new AuthenticodeFormatter { RSA = key, Hash = "SHA256" };
+            signer.Certificates.Add(Certificate("CN=" + publisher, key, 2));
+            signer.Certificates.Add(TrustedRoot.Value);
+            signer.Sign(file);
+            return File.ReadAllBytes(file);
+        }
+
+        private static readonly Lazy<MonoX509.X509Certificate> TrustedRoot = new Lazy<MonoX509.X509Certificate>(() =>
+        {
+            var root = Certificate("CN=Test Root", TestKey, 1, new BasicConstraintsExtension { CertificateAuthority = true });
+            MonoX509.X509StoreManager.NewCurrentUser.TrustedRoot.Import(root);
+            return root;
+        });
+
+        private static MonoX509.X509Certificate Certificate(string subject, RSA key, byte serialNumber, params MonoX509.X509Extension[] extensions)
+        {
+            var builder = new MonoX509.X509CertificateBuilder(3)
+            {
+                SerialNumber = new[] { serialNumber },
+                IssuerName = "CN=Test Root",
+                SubjectName = subject,
+                SubjectPublicKey = key,
+                NotBefore = DateTime.UtcNow.AddDays(-1),
+                NotAfter = DateTime.UtcNow.AddDays(1),
+                Hash = "SHA256"
+            };
+            builder.Extensions.AddRange(extensions);
+            return new MonoX509.X509Certificate(builder.Sign(TestKey));
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using LanleVia.Click2CAD.DataTypes;
 using LanleVia.Click2CAD.DataTypes.Enums;
 using LanleVia.Click2CAD.Model;
@@ -49,7 +50,7 @@ namespace LanleVia.Tests
             this.server.Serve("settings.xml", "<settings><setting id=\"ASSEMBLY_OF_PARTS\" value=\"false\" /></settings>");
             this.server.Serve("part.zip", Zip("part.sat", "solid"));
             this.server.Serve("part.att", "attributes");
-            this.server.Serve("cadprogram.bin", "program");
+            this.server.Serve("cadprogram.bin", Click2CadServices.SignedProgram("Example Software Vendor Ltd"));
         }
 
         public void Dispose()
@@ -129,6 +130,9 @@ namespace LanleVia.Tests
         {
             var changed = Click2CadServices.Sign(this.Action()).Replace("\"1031\"", "\"1033\"");
             Assert.Equal("The token is not genuine.", this.Run(changed).Exception.Message);
+            var signed = Click2CadServices.Sign(this.Action());
+            this.finished.Reset();
+            Assert.Equal("The token is not genuine.", this.Run(signed.Insert(signed.Length - 1, ",\"CultureId\":\"1033\"")).Exception.Message);
             var productKey = new TokenVerificationMiddleware(RSAHelper.LoadFromXml(Click2CadServices.PublicKey));
             Assert.Equal("The token is not genuine.", Assert.ThrowsAsync<Exception>(() => productKey.Invoke(new RequestContext(Click2CadServices.Sign(this.Action())), null, CancellationToken.None)).Result.Message);
 
@@ -137,11 +141,18 @@ namespace LanleVia.Tests
             Assert.Equal(PipelineStatus.Error, end.Status);
             Assert.Contains("\"latest\" of artifact", end.Exception.Message);
 
-            this.server.Serve("cadprogram.exe", "not a signed program");
-            this.finished.Reset();
-            end = this.Run(Click2CadServices.Sign(this.Action(executable: "cadprogram.exe")));
+            // A program is checked whatever its file name ends in; the versions keep each one apart
+            // in the cache.
             var cache = ((ApplicationDataService)this.services.Get<IApplicationDataService>()).GetAppCachePath();
-            Assert.Equal($"The file {Path.Combine(cache, "Drivers", "cadprogram", "1.0.0.0", "cadprogram.exe")} is not signed.".Replace('\\', '/'), end.Exception.Message.Replace('\\', '/'));
+            this.server.Serve("cadprogram.bin", "not a signed program");
+            this.finished.Reset();
+            end = this.Run(Click2CadServices.Sign(this.Action(version: "2.0.0.0")));
+            Assert.Equal($"The file {Path.Combine(cache, "Drivers", "cadprogram", "2.0.0.0", "cadprogram.bin")} is not signed.".Replace('\\', '/'), end.Exception.Message.Replace('\\', '/'));
+
+            this.server.Serve("cadprogram.bin", Click2CadServices.SignedProgram("Example Software Vendor Ltd Imitation"));
+            this.finished.Reset();
+            end = this.Run(Click2CadServices.Sign(this.Action(version: "3.0.0.0")));
+            Assert.Equal($"The file {Path.Combine(cache, "Drivers", "cadprogram", "3.0.0.0", "cadprogram.bin")} is not genuine.".Replace('\\', '/'), end.Exception.Message.Replace('\\', '/'));
 
             Assert.Empty(this.services.CadProgram.Started);
         }
@@ -233,6 +244,45 @@ namespace LanleVia.Tests
 
             Assert.Equal(2, this.server.Requests.Count(r => r == "GET part.att"));
             Assert.Equal("The remote server returned an error: (404) Not Found.", viewModel.ErrorMessage);
+        }
+
+        [Fact]
+        public void TokensArrivingTogetherAreEachRunOnceAndOneAfterAnother()
+        {
+            var clipboard = new Click2CadServices.FakeClipboard();
+            var step = new RecordingStep();
+            var tokens = Enumerable.Range(0, 2000).Select(i => "{\"UniqueId\":\"" + i + "\",\"Artifacts\":[]}").ToArray();
+            new RequestPipeline(new ClipboardTokenMonitor(clipboard), step);
+
+            // Each token comes as the step ends the one before, while the pipeline moves on.
+            foreach (var token in tokens)
+            {
+                var seen = step.Seen.Count;
+                clipboard.Copy(ClipboardFormat.UnicodeText, token);
+                SpinWait.SpinUntil(() => step.Seen.Count > seen, TimeSpan.FromSeconds(1));
+            }
+
+            SpinWait.SpinUntil(() => step.Seen.Count >= tokens.Length, TimeSpan.FromSeconds(1));
+            Assert.Equal(tokens.OrderBy(t => t), step.Seen.OrderBy(t => t));
+            Assert.Equal(1, step.MostAtOnce);
+        }
+
+        private sealed class RecordingStep : IRequestMiddleware
+        {
+            private int running;
+
+            public ConcurrentQueue<string> Seen { get; } = new ConcurrentQueue<string>();
+
+            public int MostAtOnce { get; private set; }
+
+            public Task Invoke(RequestContext context, IProgress<PipelineStateChangedEventArgs> progress, CancellationToken cancellationToken)
+            {
+                var atOnce = Interlocked.Increment(ref this.running);
+                this.MostAtOnce = Math.Max(this.MostAtOnce, atOnce);
+                this.Seen.Enqueue(context.ActionJson);
+                Interlocked.Decrement(ref this.running);
+                return Task.CompletedTask;
+            }
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
 
         public Task Invoke(RequestContext context, IProgress<PipelineStateChangedEventArgs> progress, CancellationToken cancellationToken)
         {
-            foreach (var artifact in context.Action.Artifacts.Where(t => IsExecutableArtifact(t) && (t.FileType == ArtifactType.ExecutableFile || t.FileType == ArtifactType.DriverFile || t.FileType == ArtifactType.DriverHelperFile)))
+            foreach (var artifact in context.Action.Artifacts.Where(t => t.FileType == ArtifactType.ExecutableFile || t.FileType == ArtifactType.DriverFile || t.FileType == ArtifactType.DriverHelperFile && IsExecutableArtifact(t)))
             {
                 var cert = X509Certificate2Helper.LoadFromExecutable(artifact.SourceUrl);
                 logger.Trace("Verifying executable artifact \"" + artifact.SourceUrl + "\"");
@@ -39,7 +39,7 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
                     throw new Exception(_localizationManager.Localize("DownloadErrorDialog_ArtifactNotSignedMessage", artifact.SourceUrl));
                 }
 
-                if (!cert.Verify() || cert.Subject.IndexOf(CertCanonicalName, StringComparison.OrdinalIgnoreCase) == -1)
+                if (!cert.Verify() || !string.Equals(cert.GetNameInfo(X509NameType.SimpleName, false), CertCanonicalName, StringComparison.OrdinalIgnoreCase))
                 {
                     throw new Exception(_localizationManager.Localize("DownloadErrorDialog_ArtifactNotGeunineMessage", artifact.SourceUrl));
                 }

@@ -18,6 +18,7 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
         private readonly IRequestMiddleware[] middlewares;
         private volatile CancellationTokenSource cts;
         private ConcurrentQueue<RequestContext> requests = new ConcurrentQueue<RequestContext>();
+        private int pendingRequests;
         private readonly IProgress<PipelineStateChangedEventArgs> progress;
 
         #endregion
@@ -57,7 +58,7 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
             var context = new RequestContext(args.Content);
             requests.Enqueue(context);
                 
-            if (requests.Count == 1)
+            if (Interlocked.Increment(ref pendingRequests) == 1)
             {
                 Task.Run(() => ProcessQueuedRequests());
             }
@@ -100,6 +101,11 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
                 {
                     requests.TryDequeue(out _);
                     DisposeCancelationTokenSource();
+                }
+
+                if (Interlocked.Decrement(ref pendingRequests) == 0)
+                {
+                    break;
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace LanleVia.Click2CAD.Model.DirectInsertServices
 
         private const string NotSignedTokenMessage = "The token is not signed.";
         private const string NotGenuineTokenMessage = "The token is not genuine.";
-        private const string SignatureRegex = ",\\s*\"Signature\":\\s*\".*\"";
+        private const string SignatureRegex = ",\\s*\"Signature\":\\s*\"[^\"]*\"";
         private static readonly Logger logger = LogManager.GetCurrentClassLogger();
      
         private readonly RSA publicKey;
