@@ -76,7 +76,7 @@ namespace WixInstaller.CustomActions
                     {
                         Verb = "runas"
                     };
-                    var process = new Process { StartInfo = processStartInfo };
+                    using var process = new Process { StartInfo = processStartInfo };
                     process.Start();
                     // Waits for each msiexec to finish before checking the next code, since
                     // Windows Installer runs one installation at a time.

@@ -123,6 +123,12 @@ namespace LanleVia.Tests
             Assert.Contains(PipelineStatus.Preparing, statuses);
             Assert.Contains(PipelineStatus.Downloading, statuses);
             Assert.Contains(PipelineStatus.Unpacking, statuses);
+
+            // A query in the program's address is no part of where it lies in the cache.
+            this.finished.Reset();
+            end = this.Run(Click2CadServices.Sign(this.Action(version: "4.0.0.0", executable: "cadprogram.bin?v=1.2")));
+            Assert.Equal(PipelineStatus.Ready, end.Status);
+            Assert.StartsWith(Path.Combine(cache, "Drivers", "cadprogram", "4.0.0.0", "cadprogram.bin /i").Replace('\\', '/'), this.services.CadProgram.Started.Last().Replace('\\', '/'));
         }
     
         [Fact]

@@ -43,6 +43,15 @@ namespace LanleVia.Tests
         }
 
         [Fact]
+        public void WithoutTheProductKeyNothingIsInstalledEvenBesideALauncher()
+        {
+            Environment.CurrentDirectory = Path.GetDirectoryName(typeof(InstallationService).Assembly.Location);
+            Assert.True(File.Exists("IxsaTix.exe"));
+
+            Assert.False(new InstallationService().IsInstalled);
+        }
+
+        [Fact]
         public void LauncherAloneInAFolderServesCommonFromItself()
         {
             // A process of its own, with a copy of IxsaTix.exe alone: the probe runs the launcher's module initializer, as

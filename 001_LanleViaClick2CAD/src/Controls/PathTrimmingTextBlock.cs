@@ -40,8 +40,8 @@ namespace LanleVia.Click2CAD.Controls
         }
 
         /// <summary>
-        /// Sums glyph advance widths; when no glyph typeface can be found it measures with
-        /// FormattedText instead.
+        /// Sums glyph advance widths; when no glyph typeface can be found, or the font has no glyph
+        /// for a character, it measures with FormattedText instead.
         /// </summary>
         private double GetTextWidth(string text)
         {
@@ -56,9 +56,11 @@ namespace LanleVia.Click2CAD.Controls
 
             foreach (char c in text)
             {
-                // The indexer throws KeyNotFoundException for a character the font has no glyph
-                // for.
-                ushort glyphIndex = glyphTypeface.CharacterToGlyphMap[c];
+                if (!glyphTypeface.CharacterToGlyphMap.TryGetValue(c, out ushort glyphIndex))
+                {
+                    return GetFormattedTextWidth(text);
+                }
+
                 double glyphWidth = glyphTypeface.AdvanceWidths[glyphIndex] * FontSize;
                 // The height is computed but the method returns only the width.
                 double glyphHeight = glyphTypeface.AdvanceHeights[glyphIndex] * FontSize;
@@ -182,7 +184,7 @@ namespace LanleVia.Click2CAD.Controls
                 if (textWidth > containerWidth)
                 {
                     isTrimmed = true;
-                    name = name.Substring(0, name.Length - 1);
+                    name = name.Length > 0 ? name.Substring(0, name.Length - 1) : name;
                     if (name.Length == 0)
                     {
                         return "..." + extension;
@@ -199,9 +201,10 @@ namespace LanleVia.Click2CAD.Controls
 
         private void OnLoaded(object sender, RoutedEventArgs routedEventArgs)
         {
-            // Parent is cast straight to FrameworkElement; if the control is loaded again the
-            // handler is added once more.
+            // Parent is cast straight to FrameworkElement; a handler from an earlier load is
+            // removed first, so it is added once.
             container = (FrameworkElement)Parent;
+            container.SizeChanged -= ContainerOnSizeChanged;
             container.SizeChanged += ContainerOnSizeChanged;
             DisplayTrimmedPath();
         }

@@ -15,7 +15,7 @@ namespace LanleVia.Click2CAD.DataTypes
             {
                 // Repeated busy calls keep the first saved cursor, so the wait cursor is never
                 // saved as the one to restore.
-                if (previousCursor == null)
+                if (Mouse.OverrideCursor != Cursors.Wait)
                 {
                     previousCursor = Mouse.OverrideCursor;
                 }

@@ -90,7 +90,7 @@ namespace LanleVia.Click2CAD.Model
             {
                 case ArtifactType.DriverFile:
                 case ArtifactType.ExecutableFile:
-                    relativePath = Path.Combine(Properties.Settings.Default.DriversFolder, Path.GetFileNameWithoutExtension(artifact.SourceUrl), artifact.Version);
+                    relativePath = Path.Combine(Properties.Settings.Default.DriversFolder, Path.GetFileNameWithoutExtension(artifact.SourceUrl.Split('?')[0]), artifact.Version);
 
                     break;
                 case ArtifactType.DriverHelperFile:
@@ -101,11 +101,11 @@ namespace LanleVia.Click2CAD.Model
                         return null;
                     }
 
-                    relativePath = Path.Combine(Properties.Settings.Default.DriversFolder, Path.GetFileNameWithoutExtension(driver.SourceUrl), artifact.Version);
+                    relativePath = Path.Combine(Properties.Settings.Default.DriversFolder, Path.GetFileNameWithoutExtension(driver.SourceUrl.Split('?')[0]), artifact.Version);
 
                     break;
                 case ArtifactType.LocalesFile:
-                    relativePath = Path.Combine(Properties.Settings.Default.LocalesFolder, Path.GetFileNameWithoutExtension(artifact.SourceUrl), artifact.Version);
+                    relativePath = Path.Combine(Properties.Settings.Default.LocalesFolder, Path.GetFileNameWithoutExtension(artifact.SourceUrl.Split('?')[0]), artifact.Version);
 
                     break;
                 case ArtifactType.AttributeFile:

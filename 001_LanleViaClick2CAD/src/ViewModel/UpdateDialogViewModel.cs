@@ -240,7 +240,7 @@ namespace LanleVia.Click2CAD.ViewModel
          }
          catch (Exception exception)
          {
-            // This error path does not dispose or remove the source, so it stays in the list.
+            EvaluateCancelTokenSource(cancellationTokenSource);
             ErrorState(exception.ToString(), false);
          }
       }

@@ -102,6 +102,8 @@ namespace LanleVia.Click2CAD.ViewModel.OptionsDialog
             Passed.Clear();
             Failed.Clear();
             Running.Clear();
+            RaisePropertyChanged(nameof(AnyTestsFailed));
+            RaisePropertyChanged(nameof(AnyTestsPassed));
             TestsCompleted = false;
             
             // A new source per run; Cancel and the finally block both dispose it and set the field

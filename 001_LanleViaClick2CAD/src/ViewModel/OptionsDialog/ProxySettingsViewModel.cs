@@ -119,7 +119,7 @@ namespace LanleVia.Click2CAD.ViewModel.OptionsDialog
                 proxyAddressValidationResult = localizationManager.Localize("OptionsDialog_HostNotFound");
                 result = proxyAddressValidationResult;
             }
-            else if (IsUsingProxy && (ProxyPort < 0 || ProxyPort > 65535 || ProxyPort == null))
+            else if (IsUsingProxy && (ProxyPort < 1 || ProxyPort > 65535 || ProxyPort == null))
             {
                 proxyPortValidationResult = localizationManager.Localize("OptionsDialog_PortOutOfRange");
                 result = proxyPortValidationResult;

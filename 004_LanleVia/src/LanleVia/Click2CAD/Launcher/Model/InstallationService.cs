@@ -35,12 +35,12 @@ namespace LanleVia.Click2CAD.Launcher.Model
       {
         // Opens the registry view matching the process bitness, so a 32-bit process still reads
         // the 64-bit hive only when running 64-bit.
-        RegistryKey localKey =
+        using RegistryKey localKey =
           Environment.Is64BitProcess
             ? RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
             : RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
 
-        var key = localKey.OpenSubKey(@"SOFTWARE\" + assemblyCompany + @"\" + assemblyProduct);
+        using var key = localKey.OpenSubKey(@"SOFTWARE\" + assemblyCompany + @"\" + assemblyProduct);
         // The Path value is joined directly to the exe name, so it must end with a separator; a
         // missing key leaves path null.
         path = key?.GetValue(@"Path").ToString();
@@ -53,7 +53,7 @@ namespace LanleVia.Click2CAD.Launcher.Model
 
       var productFile = Assembly.GetExecutingAssembly().GetName().Name + ".exe";
 
-      string productFilePath = path + productFile;
+      string productFilePath = path != null ? path + productFile : null;
       return productFilePath;
     }
 
