@@ -25,6 +25,11 @@ namespace LanleVia.Tests
     /// </summary>
     public class DirectInsertTests : IDisposable
     {
+        /// <summary>
+        /// Signed once for all the tests; making a key and signing is slow.
+        /// </summary>
+        private static readonly Lazy<byte[]> VendorProgram = new Lazy<byte[]>(() => Click2CadServices.SignedProgram("Example Software Vendor Ltd"));
+
         private readonly Click2CadServices services = new Click2CadServices();
         private readonly TestServer server = new TestServer();
         private readonly ConcurrentQueue<PipelineStateChangedEventArgs> states = new ConcurrentQueue<PipelineStateChangedEventArgs>();
@@ -50,7 +55,7 @@ namespace LanleVia.Tests
             this.server.Serve("settings.xml", "<settings><setting id=\"ASSEMBLY_OF_PARTS\" value=\"false\" /></settings>");
             this.server.Serve("part.zip", Zip("part.sat", "solid"));
             this.server.Serve("part.att", "attributes");
-            this.server.Serve("cadprogram.bin", Click2CadServices.SignedProgram("Example Software Vendor Ltd"));
+            this.server.Serve("cadprogram.bin", VendorProgram.Value);
         }
 
         public void Dispose()
@@ -253,7 +258,7 @@ namespace LanleVia.Tests
         }
 
         [Fact]
-        public void TokensArrivingTogetherAreEachRunOnceAndOneAfterAnother()
+        public void TokensArrivingAsTheLastOneEndsAreEachRunOnceAndOneAfterAnother()
         {
             var clipboard = new Click2CadServices.FakeClipboard();
             var step = new RecordingStep();
